@@ -53,7 +53,7 @@ public class sq_bonus : MonoBehaviour
 			_thisTransform.position += velocity * UnityEngine.Time.deltaTime;
                         
 			if (_thisTransform.position.y < -10 || !renderer.isVisible) {
-				UnityEngine.Destroy (gameObject);
+				UnityEngine.Object.Destroy (gameObject);
 			}
 			return;
 		}

@@ -138,7 +138,7 @@ public class sq_logic : MonoBehaviour
 			velocity.y -= 29.43f * UnityEngine.Time.deltaTime;
 			_thisTransform.position += velocity * UnityEngine.Time.deltaTime;
 			if (_thisTransform.position.y < -10 || !renderer.isVisible) {
-				UnityEngine.Destroy (gameObject);
+				UnityEngine.Object.Destroy (gameObject);
 			}
 		} else {	//if transform
 			if (_thisTransform.position != targetPosition || !isReady) {

@@ -176,6 +176,7 @@ public class MenuLayer : MonoBehaviour {
 		_Lang = GameObject.Find ("Game").GetComponent<Lang>();
 		_Tutorial = GameObject.Find ("Game").GetComponent<Tutorial2>();
 		InitLetters ();
+		Social.localUser.Authenticate (ProcessAuthentication);
 	}
 	void OnGUI() {
 		if (_Game.gameState != 2)
