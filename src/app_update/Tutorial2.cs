@@ -59,7 +59,7 @@ public class Tutorial2 : MonoBehaviour
 			first = FindSquard (_Game.hint_x1, _Game.hint_y1);
 			second = FindSquard (_Game.hint_x2, _Game.hint_y2);
 			if (first == null || second == null) {
-				// no match is left, and the player can't regenerate the field during the tutorial
+				// GameHint found no match and left the old, emptied cells; the player can't regenerate during the tutorial
 				_Game.RegenerationField (false, true);
 				demoState = 0;
 				break;
@@ -94,6 +94,8 @@ public class Tutorial2 : MonoBehaviour
 
 	public void TutorialExit ()
 	{
+		// the demonstration may have taken a squard whose partner it did not reach
+		_Game.UntakeSquard ();
 		_Game.optionTutorial = false;
 		_Game.SavePrefs ();
 	}

@@ -33,6 +33,7 @@ namespace UnityEngine {
 
 		public void PlayOneShot (AudioClip clip, float volumeScale = 1f)
 		{
+			isPlaying = true;
 		}
 
 		internal override void CopyFrom (Component source, Dictionary<Object, Object> map)
