@@ -23,15 +23,6 @@ namespace UnityEngine {
 		public static int Max (int a, int b) { return a > b ? a : b; }
 		public static int Min (int a, int b) { return a < b ? a : b; }
 
-		public static float Clamp (float value, float min, float max)
-		{
-			if (value < min)
-				return min;
-			if (value > max)
-				return max;
-			return value;
-		}
-
 		public static float Clamp01 (float value)
 		{
 			if (value < 0f)
@@ -51,11 +42,6 @@ namespace UnityEngine {
 			t = Clamp01 (t);
 			t = -2f * t * t * t + 3f * t * t;
 			return to * t + from * (1f - t);
-		}
-
-		public static bool Approximately (float a, float b)
-		{
-			return Math.Abs (b - a) < Max (1E-06f * Max (Math.Abs (a), Math.Abs (b)), float.Epsilon * 8f);
 		}
 	}
 }

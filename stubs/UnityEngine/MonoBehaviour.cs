@@ -19,7 +19,7 @@ namespace UnityEngine {
 		internal override void CopyFrom (Component source, Dictionary<Object, Object> map)
 		{
 			base.CopyFrom (source, map);
-			CopySerializedFields (source, this, typeof (MonoBehaviour), map);
+			CopyPublicFields (source, this, typeof (MonoBehaviour), map);
 		}
 	}
 }

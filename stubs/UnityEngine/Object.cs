@@ -135,32 +135,13 @@ namespace UnityEngine {
 			return copy;
 		}
 
-		// Unity copies what it serializes: public fields and [SerializeField] ones of types it can serialize.
-		internal static void CopySerializedFields (object source, object target, Type upTo, Dictionary<Object, Object> map)
+		// A copy keeps the original's public fields, its inspector settings; private ones start from their initializers.
+		internal static void CopyPublicFields (object source, object target, Type upTo, Dictionary<Object, Object> map)
 		{
-			for (Type t = source.GetType (); t != null && t != upTo; t = t.BaseType) {
-				foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsInitOnly || f.IsDefined (typeof (NonSerializedAttribute), false))
-						continue;
-					if (!f.IsPublic && !f.IsDefined (typeof (SerializeField), false))
-						continue;
-					if (IsSerializable (f.FieldType))
+			for (Type t = source.GetType (); t != null && t != upTo; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly)
 						f.SetValue (target, Remap (f.GetValue (source), map));
-				}
-			}
-		}
-
-		static bool IsSerializable (Type t)
-		{
-			if (t.IsArray)
-				return t.GetArrayRank () == 1 && !t.GetElementType ().IsArray && IsSerializable (t.GetElementType ());
-			if (t.IsGenericType)
-				return t.GetGenericTypeDefinition () == typeof (List<>) && IsSerializable (t.GetGenericArguments () [0]);
-			if (t.IsPrimitive || t.IsEnum || t == typeof (string) || typeof (Object).IsAssignableFrom (t))
-				return true;
-			if (t.IsValueType && t.Namespace == "UnityEngine")
-				return true;
-			return !t.IsInterface && !typeof (Delegate).IsAssignableFrom (t) && t.IsDefined (typeof (SerializableAttribute), false);
 		}
 
 		static object Remap (object value, Dictionary<Object, Object> map)
@@ -171,12 +152,6 @@ namespace UnityEngine {
 				Array copy = Array.CreateInstance (array.GetType ().GetElementType (), array.Length);
 				for (int i = 0; i < array.Length; i++)
 					copy.SetValue (Remap (array.GetValue (i), map), i);
-				return copy;
-			}
-			if (value is IList list && value.GetType ().IsGenericType) {
-				var copy = (IList)Activator.CreateInstance (value.GetType ());
-				foreach (object item in list)
-					copy.Add (Remap (item, map));
 				return copy;
 			}
 			return value;
