@@ -67,11 +67,12 @@ public class ClassesTests : GameTest
 	[Fact]
 	public void AchievementsShowFourPagesAndRiseAGrade ()
 	{
-		Game.AchievementCounter[1] = 4;
+		Game.AchievementCounter[1] = 49;
+		Game.AchievementGrade[1] = 1;
 		Tap ("button 28");
 		Assert.Equal ("Achievements (1/4)", Text (25));
 		Assert.StartsWith ("Pair Hunter | Regular | Climber | Multiplier Master | Chain Reaction", Text (22));
-		Assert.StartsWith ("0/100 | 4/5 | 0/5 | 0/5 | 0/50", Text (24));
+		Assert.StartsWith ("0/100 | 49/50 | 0/5 | 0/5 | 0/50", Text (24));
 		Tap ("button 33");
 		Tap ("button 33");
 		Assert.Equal ("Achievements (3/4)", Text (25));
@@ -81,14 +82,15 @@ public class ClassesTests : GameTest
 		Assert.Equal ("Achievements (4/4)", Text (25));
 		Tap ("button 30");
 		StartGame ();
-		Assert.Equal (1, Game.AchievementGrade[1]);
+		Assert.Equal (2, Game.AchievementGrade[1]);
 		int notice = Enumerable.Range (0, 10).Single (i => Menu.AnchoredText[28 + i].guiText.text == "Regular");
 		Assert.Contains ("Regular", Look.Screen ());
-		Assert.Equal (Menu.ButtonPosCalculate (20), Menu.GUIQuads[44 + notice].textureRect);
+		// the badge of the grade reached, the second
+		Assert.Equal (Menu.ButtonPosCalculate (21), Menu.GUIQuads[44 + notice].textureRect);
 		EndGame ();
 		Tap ("button 28");
-		Assert.StartsWith ("0/100 | 5/50", Text (24));
-		Assert.Equal (Menu.ButtonPosCalculate (27), Menu.GUIQuads[26].textureRect);
+		Assert.StartsWith ("0/100 | 50/500", Text (24));
+		Assert.Equal (Menu.ButtonPosCalculate (28), Menu.GUIQuads[26].textureRect);
 	}
 
 	[Fact]

@@ -356,6 +356,8 @@ public class GameTests : GameTest
 		Tap (FindPair ());
 		EndGame ();
 		Open ();
+		// a grade reached before is not reached again
+		Assert.Null (Text (28));
 		MainRoutine game = Game;
 		Assert.Equal ((1, 1, true, false, 0.9f), (game.optionChance, game.optionBG, game.optionOnline, game.optionTutorial, game.optionVolumeM));
 		Assert.Equal ("Mio", game.playerName);

@@ -12,6 +12,7 @@ public class PlayerTests : GameTest
 	[Fact]
 	public void MenuListsItsButtonsAndTheTitleBobs ()
 	{
+		Wait (1);
 		string screen = Look.Screen ();
 		Assert.All (new[] { "button 0", "button 1", "button 2", "button 28", "button 29", "quad 15", "quad 16" },
 			thing => Assert.Matches ("(?m)^" + thing + " at -?\\d+,-?\\d+$", screen));
@@ -21,6 +22,17 @@ public class PlayerTests : GameTest
 		Assert.All (Enumerable.Range (8, 7), i => Assert.NotEqual (letters[i - 8], Menu.GUIQuads[i].menuPosition.y));
 		Tap ("button 2");
 		Assert.Equal (3, Game.gameState);
+	}
+
+	[Fact]
+	public void ATapAsTheScreenChangesHitsNoButtonSlidingAway ()
+	{
+		Vector2 quit = Where ("button 0");
+		Tap ("button 1");
+		// the options' back button is on its way to where quit is leaving from
+		Tap (quit);
+		Assert.False (Engine.QuitRequested);
+		Assert.Equal (2, Game.gameState);
 	}
 
 	[Fact]
@@ -91,7 +103,8 @@ public class PlayerTests : GameTest
 		// five minutes there, as the player's clock counts them
 		typeof (MenuLayer).GetField ("oldschooltimer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (Menu, 298f);
 		Wait (1);
-		Assert.True (Where ("button 36").x < 0);
+		// before five minutes the switch is held where it slides in from, and takes no tap
+		Assert.DoesNotMatch ("(?m)^button 36 ", Look.Screen ());
 		Wait (2);
 		Assert.InRange (Where ("button 36").x, 0, 1024);
 		Tap ("button 36");

@@ -449,7 +449,7 @@ public class MenuLayer : MonoBehaviour {
 	private void UpdateButtonMesh(int id)
 	{
 		Vi = (id<<2) + (maxQuads<<2);
-		if (GUIButtons[id].dtPress<=0) {
+		if ((GUIButtons[id].dtPress<0)||((GUIButtons[id].dtPress==0)&&((GUIButtons[id].dtMove==0)||(GUIButtons[id].dtMove==1)))) {
 			GUIButtons[id].dtPress = 0;
 			GUIButtons[id].isUpdating = false;
 		}
