@@ -228,9 +228,9 @@ public class MainRoutine : MonoBehaviour
 		entry.besttime = bestTime;
 		int board = optionChance * 10 + (optionTimed ? 0 : 1) * 30;
 
-		bool isTopTen = InsertScore (board, entry, false);
+		bool isTopTen = InsertScore (LocalBoard, board, entry, false);
 		if (bestTime > 0f) {
-			InsertScore (board + 60, entry, true);
+			InsertScore (LocalBoard, board + 60, entry, true);
 		}
 		SavePrefs ();
 
@@ -246,13 +246,14 @@ public class MainRoutine : MonoBehaviour
 		return isTopTen;
 	}
 
-	bool InsertScore (int board, ScoreEntry entry, bool byTime)
+	// The score server stand-in keeps its boards by the same rule
+	public static bool InsertScore (ScoreEntry[] scores, int board, ScoreEntry entry, bool byTime)
 	{
 		for (int rank = 0; rank < 10; rank++) {
-			ScoreEntry other = LocalBoard [board + rank];
+			ScoreEntry other = scores [board + rank];
 			if (string.IsNullOrEmpty (other.name) || (byTime ? entry.besttime < other.besttime : entry.score > other.score)) {
-				Array.Copy (LocalBoard, board + rank, LocalBoard, board + rank + 1, 9 - rank);
-				LocalBoard [board + rank] = entry;
+				Array.Copy (scores, board + rank, scores, board + rank + 1, 9 - rank);
+				scores [board + rank] = entry;
 				return true;
 			}
 		}

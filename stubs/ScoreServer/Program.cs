@@ -8,44 +8,26 @@ using System.Web;
 
 namespace ScoreServer
 {
-	public struct Entry
-	{
-		public string name;
-		public int score;
-		public float besttime;
-	}
-
 	// The 120 rows in MainRoutine.LocalBoard's order: chance * 10 + (timed ? 0 : 1) * 30 + sort * 60 + rank,
 	// sort 0 by score (highest first), sort 1 by best time (shortest first).
 	public class Boards
 	{
-		public readonly Entry[] Board = new Entry[120];
+		public readonly MainRoutine.ScoreEntry[] Board = new MainRoutine.ScoreEntry[120];
 
 		public void Insert (string name, int score, float besttime, int chance, bool timed)
 		{
-			Entry game = new Entry { name = name, score = score, besttime = besttime };
+			MainRoutine.ScoreEntry game = new MainRoutine.ScoreEntry { name = name, score = score, besttime = besttime };
 			int start = chance * 10 + (timed ? 0 : 1) * 30;
-			Place (start, game, row => score > row.score);
+			MainRoutine.InsertScore (Board, start, game, false);
 			// Only a game that cleared a level has a best time.
-			if (besttime > 0f) Place (start + 60, game, row => besttime < row.besttime);
-		}
-
-		void Place (int start, Entry game, Func<Entry, bool> beats)
-		{
-			for (int rank = 0; rank < 10; rank++) {
-				Entry row = Board[start + rank];
-				if (!string.IsNullOrEmpty (row.name) && !beats (row)) continue;
-				Array.Copy (Board, start + rank, Board, start + rank + 1, 9 - rank);
-				Board[start + rank] = game;
-				return;
-			}
+			if (besttime > 0f) MainRoutine.InsertScore (Board, start + 60, game, true);
 		}
 
 		// One row a line: name, score and best time separated by tabs.
 		public string Text ()
 		{
 			StringBuilder text = new StringBuilder ();
-			foreach (Entry row in Board)
+			foreach (MainRoutine.ScoreEntry row in Board)
 				text.Append (row.name ?? "").Append ('\t')
 					.Append (row.score.ToString (CultureInfo.InvariantCulture)).Append ('\t')
 					.Append (row.besttime.ToString (CultureInfo.InvariantCulture)).Append ('\n');
