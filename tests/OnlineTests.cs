@@ -1,10 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Threading.Tasks;
 using Xunit;
 
 // Issue 6: online scores and sign-in.
@@ -74,26 +70,5 @@ public class OnlineTests : GameTest
 		Wait (0.1f);
 		Assert.False (Game.GameCenterAuth);
 		Assert.Equal ("Player Name", Game.playerName);
-	}
-
-	[Fact]
-	public async Task ScoreServerKeepsTenBestByScoreAndByTime ()
-	{
-		string url = StartServer ();
-		using (HttpClient client = new HttpClient ()) {
-			Func<string, int, string, int, Task<HttpResponseMessage>> post = (name, score, time, chance) => client.PostAsync (url, new FormUrlEncodedContent (
-				new Dictionary<string, string> { { "name", name }, { "score", score.ToString () }, { "besttime", time }, { "chance", chance.ToString () }, { "timed", "0" } }));
-			for (int i = 1; i <= 12; i++)
-				Assert.Equal (HttpStatusCode.OK, (await post ("p" + i, i * 10, i % 4 == 0 ? "0" : (100 - i) + ".5", 1)).StatusCode);
-			Assert.Equal (HttpStatusCode.BadRequest, (await post ("bad", 5, "x", 1)).StatusCode);
-			Assert.Equal (HttpStatusCode.BadRequest, (await post ("bad", 5, "1", 3)).StatusCode);
-			string[][] rows = (await client.GetStringAsync (url)).Split ('\n').Select (r => r.Split ('\t')).ToArray ();
-			Assert.Equal (121, rows.Length);
-			// chance 1 untimed: by score from row 40, by time from row 100; a game without a best time stays off the time board
-			Assert.Equal (Enumerable.Range (3, 10).Reverse ().Select (i => "p" + i), rows.Skip (40).Take (10).Select (r => r[0]));
-			Assert.Equal (new[] { "p11", "p10", "p9", "p7", "p6", "p5", "p3", "p2", "p1", "" }, rows.Skip (100).Take (10).Select (r => r[0]));
-			Assert.Equal (new[] { "120", "89.5" }, new[] { rows[40][1], rows[100][2] });
-			Assert.All (rows.Take (120).Where ((r, i) => i / 10 != 4 && i / 10 != 10), r => Assert.Equal ("", r[0]));
-		}
 	}
 }

@@ -11,18 +11,15 @@ namespace UnityEngine {
 
 		public WWW (string url)
 		{
-			this.url = url;
 			request = Task.Run (() => Fetch (() => client.GetAsync (url)));
 		}
 
 		public WWW (string url, WWWForm form)
 		{
-			this.url = url;
 			HttpContent content = form.Content ();
 			request = Task.Run (() => Fetch (() => client.PostAsync (url, content)));
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return request.IsCompleted; } }
 		public string text { get { return isDone ? request.Result.Key : ""; } }
 		public string error { get { return isDone ? request.Result.Value : null; } }
