@@ -1,4 +1,4 @@
-// Stand-in for Unity 4's UnityEngine: Coroutine, an IEnumerator resumed once a frame (a yielded WWW or Coroutine when it is done).
+// Stand-in for Unity 4's UnityEngine: Coroutine, an IEnumerator resumed once a frame (a yielded WWW when it is done).
 using System;
 using System.Collections;
 
@@ -22,8 +22,6 @@ namespace UnityEngine {
 					return false;
 				if (waitingFor is WWW www)
 					return www.isDone;
-				if (waitingFor is Coroutine inner)
-					return inner.done;
 				return true;
 			}
 		}

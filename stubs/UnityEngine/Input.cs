@@ -13,11 +13,6 @@ namespace UnityEngine {
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static string inputString { get { return typed; } }
 
-		public static bool GetMouseButton (int button)
-		{
-			return button == 0 && pressed;
-		}
-
 		public static bool GetMouseButtonDown (int button)
 		{
 			return button == 0 && pressed && !pressedBefore;

@@ -10,8 +10,8 @@ namespace UnityEngine {
 			directionValue = direction.normalized;
 		}
 
-		public Vector3 origin { get { return originValue; } set { originValue = value; } }
-		public Vector3 direction { get { return directionValue; } set { directionValue = value.normalized; } }
+		public Vector3 origin { get { return originValue; } }
+		public Vector3 direction { get { return directionValue; } }
 	}
 
 	public struct RaycastHit {

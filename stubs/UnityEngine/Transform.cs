@@ -9,16 +9,6 @@ namespace UnityEngine {
 		Transform parentValue;
 		internal readonly List<Transform> children = new List<Transform> ();
 
-		public Vector3 localPosition {
-			get { return localPositionValue; }
-			set { localPositionValue = value; }
-		}
-
-		public Quaternion localRotation {
-			get { return localRotationValue; }
-			set { localRotationValue = value; }
-		}
-
 		public Vector3 localScale {
 			get { return localScaleValue; }
 			set { localScaleValue = value; }
