@@ -131,5 +131,7 @@ public class ClassesTests : GameTest
 		Tap (FindPair ());
 		Assert.Equal (36, Field ().Count);
 		Assert.True (Game.gameTime > 1f);
+		// the demonstration's pairs earned nothing
+		Assert.Equal (20, Game.Score);
 	}
 }

@@ -127,10 +127,14 @@ public class GameTests : GameTest
 	public void ExitButtonEndsTheGame ()
 	{
 		StartGame ();
+		GetBonus (4);
 		Tap ("button 6");
 		Assert.Equal (0, Game.gameLives);
 		Wait (1);
 		Assert.Equal ("Game over", Text (19));
+		// nothing on the results screen changes the finished game
+		Tap ("button 8");
+		Assert.Equal ((20, 38, false), (Game.Score, Field ().Count, Look.Screen ().Contains ("bonus skip")));
 		Tap ("quad 23");
 		Wait (1);
 		Assert.Contains ("state menu", Look.Screen ());

@@ -183,6 +183,12 @@ public class MainRoutine : MonoBehaviour
 			foreach (sq_logic s in FieldSquards ()) {
 				s.SetStatus (3);
 			}
+			// a bonus left on the results screen would change the finished game
+			for (int i = 0; i < 5; i++) {
+				if (Bonuses [i].isPresent) {
+					Bonuses [i].bonusObject.GetComponent<sq_bonus> ().Dismiss ();
+				}
+			}
 		}
 	}
 
@@ -318,6 +324,10 @@ public class MainRoutine : MonoBehaviour
 
 	public void RegenerationField (bool unused, bool isNewLevel)
 	{
+		if (gameLives <= 0) {
+			return;
+		}
+
 		foreach (sq_logic s in FieldSquards ()) {
 			s.Dismiss (0.5f);
 		}
@@ -402,20 +412,32 @@ public class MainRoutine : MonoBehaviour
 		touchMode = 0;
 	}
 
+	// The tutorial's demonstration takes its pairs from the field and earns nothing
 	void RemovePair (sq_logic first, sq_logic second)
 	{
-		if (gameMultiplier_left > 0f) {
-			gameMultiplier++;
-			gameMultipliers++;
-			gameMultiplier_max = Mathf.Max (gameMultiplier_max, gameMultiplier);
-			AchievementCounter [3] = Mathf.Max (AchievementCounter [3], gameMultiplier);
-			AchievementCounter [4]++;
+		if (!optionTutorial) {
+			if (gameMultiplier_left > 0f) {
+				gameMultiplier++;
+				gameMultipliers++;
+				gameMultiplier_max = Mathf.Max (gameMultiplier_max, gameMultiplier);
+				AchievementCounter [3] = Mathf.Max (AchievementCounter [3], gameMultiplier);
+				AchievementCounter [4]++;
+			}
+			gameMultiplier_left += 10f;
+			Score += 2 * singlescore * gameMultiplier;
+			AchievementCounter [0]++;
+			AchievementCounter [8] = Mathf.Max (AchievementCounter [8], Score);
+			AchievementCounter [19] += 2 * singlescore * gameMultiplier;
+
+			for (int i = 0; i < 5; i++) {
+				if (!Bonuses [i].isPresent) {
+					Bonuses [i].eventsLeft--;
+				}
+			}
+			if (optionTimed) {
+				gameTimeBurst += 5f;
+			}
 		}
-		gameMultiplier_left += 10f;
-		Score += 2 * singlescore * gameMultiplier;
-		AchievementCounter [0]++;
-		AchievementCounter [8] = Mathf.Max (AchievementCounter [8], Score);
-		AchievementCounter [19] += 2 * singlescore * gameMultiplier;
 
 		foreach (sq_logic s in new sq_logic[] { first, second }) {
 			RemovedSquard r = new RemovedSquard ();
@@ -424,7 +446,7 @@ public class MainRoutine : MonoBehaviour
 			r.y = s.fieldpos_y;
 			r.x_original = s.fieldpos_x_original;
 			r.y_original = s.fieldpos_y_original;
-			r.points = singlescore * gameMultiplier;
+			r.points = optionTutorial ? 0 : singlescore * gameMultiplier;
 			removed.Push (r);
 			field [s.fieldpos_x, s.fieldpos_y] = null;
 			s.Dismiss (0f);
@@ -432,28 +454,21 @@ public class MainRoutine : MonoBehaviour
 		taken = null;
 		SquardsLeft -= 2;
 
-		for (int i = 0; i < 5; i++) {
-			if (!Bonuses [i].isPresent) {
-				Bonuses [i].eventsLeft--;
-			}
-		}
-		if (optionTimed) {
-			gameTimeBurst += 5f;
-		}
-
 		if (SquardsLeft == 0) {
-			bestTime = bestTime > 0f ? Mathf.Min (bestTime, gameTime) : gameTime;
-			level++;
-			gameTimeLimit = level == 2 ? 120f : (level == 3 ? 60f : Mathf.Max (1f, gameTimeLimit - 1f));
-			AchievementCounter [2]++;
-			_Notify.AddNotify (_Lang.GetText ("notify_level", -1) + " " + level, 1, 0, 0);
+			if (!optionTutorial) {
+				bestTime = bestTime > 0f ? Mathf.Min (bestTime, gameTime) : gameTime;
+				level++;
+				gameTimeLimit = level == 2 ? 120f : (level == 3 ? 60f : Mathf.Max (1f, gameTimeLimit - 1f));
+				AchievementCounter [2]++;
+				_Notify.AddNotify (_Lang.GetText ("notify_level", -1) + " " + level, 1, 0, 0);
+			}
 			RegenerationField (false, true);
 		}
 	}
 
 	public void GameUndo ()
 	{
-		if (removed.Count == 0) {
+		if (removed.Count == 0 || gameLives <= 0) {
 			return;
 		}
 
@@ -471,11 +486,13 @@ public class MainRoutine : MonoBehaviour
 
 	public void GameHint ()
 	{
-		if (!FindMatch (FieldTypes ())) {
+		if (gameLives <= 0 || !FindMatch (FieldTypes ())) {
 			return;
 		}
 
-		AchievementCounter [5]++;
+		if (!optionTutorial) {
+			AchievementCounter [5]++;
+		}
 		foreach (sq_logic s in FieldSquards ()) {
 			s.SetStatus (5);
 		}
