@@ -157,9 +157,9 @@ public class sq_bonus : MonoBehaviour
 	{
 		Vector3 vp;
 
-		vp.x = (p.x - v.x) * Mathf.Sin (a * Mathf.Rad2Deg);
-		vp.y = (p.x - v.x) * Mathf.Sin (b * Mathf.Rad2Deg);
-		vp.z = (p.z - v.z) * Mathf.Sin (g * Mathf.Rad2Deg);
+		vp.x = (p.x - v.x) * Mathf.Sin (a * Mathf.Deg2Rad);
+		vp.y = (p.y - v.y) * Mathf.Sin (b * Mathf.Deg2Rad);
+		vp.z = (p.z - v.z) * Mathf.Sin (g * Mathf.Deg2Rad);
 
 		return vp;
 	}

@@ -2013,7 +2013,7 @@ public class MenuLayer : MonoBehaviour {
 				UpdateButtonUV(36);
 				break;
 			case 37:
-				_Game.optionVolumeM = (_Game.optionVolumeM > 0f) ? _Game.optionVolumeM - 0.1f : 0f;
+				_Game.optionVolumeM = Mathf.Max (_Game.optionVolumeM - 0.1f, 0f);
 				GUIQuads[54].part = _Game.optionVolumeM;
 				GUIQuads[54].isUpdating = true;
 				_Game._Audio.InitVolume();
@@ -2025,7 +2025,7 @@ public class MenuLayer : MonoBehaviour {
 				_Game._Audio.InitVolume();
 				break;
 			case 39:
-				_Game.optionVolumeS = (_Game.optionVolumeS > 0f) ? _Game.optionVolumeS - 0.1f : 0f;
+				_Game.optionVolumeS = Mathf.Max (_Game.optionVolumeS - 0.1f, 0f);
 				GUIQuads[55].part = _Game.optionVolumeS;
 				GUIQuads[55].isUpdating = true;
 				break;

@@ -499,13 +499,13 @@ public class PolyScript2 : MonoBehaviour {
 				if (cubeverts == VERTS) {
 					// Up
 					newColors [Vi] = _c;
+					newVertices [Vi++] = newVertices [vsCursor];
+					newColors [Vi] = _c;
 					newVertices [Vi++] = newVertices [vsCursor + 1];
 					newColors [Vi] = _c;
 					newVertices [Vi++] = newVertices [vsCursor + 4];
 					newColors [Vi] = _c;
 					newVertices [Vi++] = newVertices [vsCursor + 5];
-					newColors [Vi] = _c;
-					newVertices [Vi++] = newVertices [vsCursor];
 					newNormals [Ni++] = _q * Vector3.up.normalized;
 					newNormals [Ni++] = _q * Vector3.up.normalized;
 					newNormals [Ni++] = _q * Vector3.up.normalized;
@@ -546,10 +546,10 @@ public class PolyScript2 : MonoBehaviour {
 					newVertices [Vi++] = newVertices [vsCursor + 5];
 					newColors [Vi] = _c;
 					newVertices [Vi++] = newVertices [vsCursor + 7];
-					newNormals [Ni++] = _q * Vector3.left.normalized;
-					newNormals [Ni++] = _q * Vector3.left.normalized;
-					newNormals [Ni++] = _q * Vector3.left.normalized;
-					newNormals [Ni++] = _q * Vector3.left.normalized;
+					newNormals [Ni++] = _q * Vector3.right.normalized;
+					newNormals [Ni++] = _q * Vector3.right.normalized;
+					newNormals [Ni++] = _q * Vector3.right.normalized;
+					newNormals [Ni++] = _q * Vector3.right.normalized;
 					newTriangles [Ti++] = Vi - 1;
 					newTriangles [Ti++] = Vi - 3;
 					newTriangles [Ti++] = Vi - 2;
@@ -566,10 +566,10 @@ public class PolyScript2 : MonoBehaviour {
 					newVertices [Vi++] = newVertices [vsCursor + 4];
 					newColors [Vi] = _c;
 					newVertices [Vi++] = newVertices [vsCursor + 6];
-					newNormals [Ni++] = _q * (-Vector3.left).normalized;
-					newNormals [Ni++] = _q * (-Vector3.left).normalized;
-					newNormals [Ni++] = _q * (-Vector3.left).normalized;
-					newNormals [Ni++] = _q * (-Vector3.left).normalized;
+					newNormals [Ni++] = _q * (-Vector3.right).normalized;
+					newNormals [Ni++] = _q * (-Vector3.right).normalized;
+					newNormals [Ni++] = _q * (-Vector3.right).normalized;
+					newNormals [Ni++] = _q * (-Vector3.right).normalized;
 					newTriangles [Ti++] = Vi - 4;
 					newTriangles [Ti++] = Vi - 3;
 					newTriangles [Ti++] = Vi - 2;
