@@ -28,7 +28,7 @@ public class Notify : MonoBehaviour
 
 	private const float w = 50f;
 
-	public Notify.notify[] notifyList = new Notify.notify[10];
+	public notify[] notifyList = new notify[10];
 
 	private MenuLayer _MenuLayer;
 
@@ -48,50 +48,50 @@ public class Notify : MonoBehaviour
 
 	private void BadgePlace(int i, float position)
 	{
-		this._MenuLayer.GUIQuads[34 + i].menuPosition.y = position;
-		this._MenuLayer.GUIQuads[34 + i].homePosition.y = position;
-		this._MenuLayer.GUIQuads[34 + i].basePosition.y = position;
-		this._MenuLayer.GUIQuads[34 + i].dtMove = 0f;
-		this._MenuLayer.GUIQuads[34 + i].isUpdating = true;
-		this._MenuLayer.GUIQuads[44 + i].menuPosition.y = position + 0.171875f;
-		this._MenuLayer.GUIQuads[44 + i].homePosition.y = position + 0.171875f;
-		this._MenuLayer.GUIQuads[44 + i].basePosition.y = position + 0.171875f;
-		this._MenuLayer.GUIQuads[44 + i].dtMove = 0f;
-		this._MenuLayer.GUIQuads[44 + i].isUpdating = true;
+		this._MenuLayer.GUIQuads[AQUAD + i].menuPosition.y = position;
+		this._MenuLayer.GUIQuads[AQUAD + i].homePosition.y = position;
+		this._MenuLayer.GUIQuads[AQUAD + i].basePosition.y = position;
+		this._MenuLayer.GUIQuads[AQUAD + i].dtMove = 0f;
+		this._MenuLayer.GUIQuads[AQUAD + i].isUpdating = true;
+		this._MenuLayer.GUIQuads[ACHQUAD + i].menuPosition.y = position + 0.171875f;
+		this._MenuLayer.GUIQuads[ACHQUAD + i].homePosition.y = position + 0.171875f;
+		this._MenuLayer.GUIQuads[ACHQUAD + i].basePosition.y = position + 0.171875f;
+		this._MenuLayer.GUIQuads[ACHQUAD + i].dtMove = 0f;
+		this._MenuLayer.GUIQuads[ACHQUAD + i].isUpdating = true;
 	}
 
 	public void AddNotify(string s, int type = 1, int iconIndex = 0, int grade = 0)
 	{
-		this._MenuLayer.AnchoredText[28 + this.currentNotifies].guiText.text = s;
-		this._MenuLayer.AnchoredText[28 + this.currentNotifies].SetActive(true);
+		this._MenuLayer.AnchoredText[ATEXT + this.currentNotifies].guiText.text = s;
+		this._MenuLayer.AnchoredText[ATEXT + this.currentNotifies].SetActive(true);
 		this.notifyList[this.currentNotifies].time = 0f;
 		this.notifyList[this.currentNotifies].type = type;
 		this.notifyList[this.currentNotifies].state = 0;
 		this.notifyList[this.currentNotifies].order = this.notifiesCount;
 		this.notifyList[this.currentNotifies].position = this._MenuLayer.viewBottom;
-		int num;
-		int maxValue;
+		int badgeMin;
+		int badgeMax;
 		if (type == 2)
 		{
-			num = 24;
-			maxValue = 31;
+			badgeMin = 24;
+			badgeMax = 31;
 		}
 		else
 		{
-			num = 0;
-			maxValue = 22;
+			badgeMin = 0;
+			badgeMax = 22;
 		}
 		if (type == 3)
 		{
-			this._MenuLayer.GUIQuads[44 + this.currentNotifies].textureRect = this._MenuLayer.ButtonPosCalculate(20 + grade);
+			this._MenuLayer.GUIQuads[ACHQUAD + this.currentNotifies].textureRect = this._MenuLayer.ButtonPosCalculate(20 + grade);
 		}
 		else
 		{
-			this._MenuLayer.GUIQuads[44 + this.currentNotifies].textureRect = new Rect(0f, 0f, 0f, 0f);
+			this._MenuLayer.GUIQuads[ACHQUAD + this.currentNotifies].textureRect = new Rect(0f, 0f, 0f, 0f);
 		}
-		this._MenuLayer.UpdateQuadUVR(44 + this.currentNotifies);
-		this._MenuLayer.GUIQuads[34 + this.currentNotifies].textureRect.y = UnityEngine.Random.Range(num, maxValue) * 0.013671875f;
-		this._MenuLayer.UpdateQuadUVR(34 + this.currentNotifies);
+		this._MenuLayer.UpdateQuadUVR(ACHQUAD + this.currentNotifies);
+		this._MenuLayer.GUIQuads[AQUAD + this.currentNotifies].textureRect.y = UnityEngine.Random.Range(badgeMin, badgeMax) * 0.013671875f;
+		this._MenuLayer.UpdateQuadUVR(AQUAD + this.currentNotifies);
 		this.BadgePlace(this.currentNotifies, this.notifyList[this.currentNotifies].position);
 		this.currentNotifies = ((this.currentNotifies >= 9) ? 0 : (this.currentNotifies + 1));
 		this.notifiesCount++;
@@ -114,9 +114,8 @@ public class Notify : MonoBehaviour
 
 	private void Update()
 	{
-		int num2 = 0;
-		float num3;
-		float num4 = 0f;
+		float bounce;
+		float speed;
 		for (int i = 0; i < 10; i++)
 		{
 			if (this.notifyList[i].type <= 0)
@@ -127,7 +126,7 @@ public class Notify : MonoBehaviour
 			{
 				this.notifyList[i].time += Time.deltaTime;
 			}
-			num3 = 0f;
+			bounce = 0f;
 			if (this.notifyList[i].time > 5f)
 			{
 				this.notifyList[i].state = 2;
@@ -135,38 +134,38 @@ public class Notify : MonoBehaviour
 			switch (this.notifyList[i].state)
 			{
 			case 1:
-				num4 = this.speed1;
+				speed = this.speed1;
 				break;
 			case 0:
-				num4 = this.speed0;
+				speed = this.speed0;
 				break;
 			default:
-				num4 = this.speed2;
+				speed = this.speed2;
 				break;
 			}
-			this.notifyList[i].position += num4 * Time.deltaTime;
+			this.notifyList[i].position += speed * Time.deltaTime;
 			if (this.notifyList[i].state == 1)
 			{
-				num3 = 0.78125f * Mathf.Exp(-7f * this.notifyList[i].time) * Mathf.Cos(50f * this.notifyList[i].time);
+				bounce = A * Mathf.Exp(-b * this.notifyList[i].time) * Mathf.Cos(w * this.notifyList[i].time);
 			}
-			if (this.notifyList[i].position > this.baseY - 0.75f * (float)this.notifyList[i].order)
+			if (this.notifyList[i].position > this.baseY - 0.75f * this.notifyList[i].order)
 			{
 				switch (this.notifyList[i].state)
 				{
 				case 0:
-					this.notifyList[i].position = this.baseY - 0.75f * (float)this.notifyList[i].order;
+					this.notifyList[i].position = this.baseY - 0.75f * this.notifyList[i].order;
 					this.notifyList[i].state = 1;
 					break;
 				case 1:
-					this.notifyList[i].position = this.baseY - 0.75f * (float)this.notifyList[i].order;
+					this.notifyList[i].position = this.baseY - 0.75f * this.notifyList[i].order;
 					break;
 				}
 			}
-			this.BadgePlace(i, this.notifyList[i].position + num3);
+			this.BadgePlace(i, this.notifyList[i].position + bounce);
 			if (this.notifyList[i].position > this._MenuLayer.viewTop + 0.65625f)
 			{
 				this.BadgePlace(i, -10f);
-				this._MenuLayer.AnchoredText[28 + i].SetActive(false);
+				this._MenuLayer.AnchoredText[ATEXT + i].SetActive(false);
 				this.notifyList[i].type = 0;
 				this.notifiesCount--;
 				for (int j = 0; j < 10; j++)
@@ -174,7 +173,6 @@ public class Notify : MonoBehaviour
 					this.notifyList[j].order--;
 				}
 			}
-			num2++;
 		}
 	}
 }
