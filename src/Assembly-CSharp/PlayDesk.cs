@@ -38,31 +38,31 @@ public class PlayDesk : MonoBehaviour
 
 	private void Update()
 	{
-		Vector3 vector;
+		Vector3 target;
 		if (this._Game.gameState != 1 && this._thisTransform.position != this.menuPosition)
 		{
-			vector = this.menuPosition;
+			target = this.menuPosition;
 		}
 		else
 		{
-			if (this._Game.gameState != 1 || !(this._thisTransform.position != this.playPosition))
+			if (this._Game.gameState != 1 || this._thisTransform.position == this.playPosition)
 			{
-				this.isReady = ((this._Game.gameState == 1) ? true : false);
+				this.isReady = this._Game.gameState == 1;
 				this.isMoving = false;
 				return;
 			}
-			vector = this.playPosition;
+			target = this.playPosition;
 		}
 		this.isMoving = true;
 		this.rate = 1f / this.dist * this.liftSpeed;
 		this.weight += Time.deltaTime * this.rate;
-		if (Vector3.Distance(this._thisTransform.position, vector) > 0.05f)
+		if (Vector3.Distance(this._thisTransform.position, target) > 0.05f)
 		{
-			this._thisTransform.position = Vector3.Lerp(this._thisTransform.position, vector, Mathf.SmoothStep(0f, 1f, this.weight));
+			this._thisTransform.position = Vector3.Lerp(this._thisTransform.position, target, Mathf.SmoothStep(0f, 1f, this.weight));
 		}
 		else
 		{
-			this._thisTransform.position = vector;
+			this._thisTransform.position = target;
 			this.weight = 0f;
 		}
 	}

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class Pointer : MonoBehaviour
@@ -26,7 +25,7 @@ public class Pointer : MonoBehaviour
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 		this.fttl = ((this.fttl <= 1f) ? this.fttl : 0f);
-		float num = Mathf.Sin(this.fttl * (float)Math.PI) / 2f;
-		this._thisTransform.position = this.startPosition + this._thisTransform.up * num;
+		float lift = Mathf.Sin(this.fttl * Mathf.PI) / 2f;
+		this._thisTransform.position = this.startPosition + this._thisTransform.up * lift;
 	}
 }
