@@ -386,7 +386,7 @@ public class PolyScript2 : MonoBehaviour {
 			newVertices [vcount + 13] = newVertices [vcount + 3];
 			newVertices [vcount + 14] = newVertices [vcount + 6];
 			newVertices [vcount + 15] = newVertices [vcount + 7];
-			newVertices [vcount + bg_y] = newVertices [vcount + 1]; // Right
+			newVertices [vcount + 16] = newVertices [vcount + 1]; // Right
 			newVertices [vcount + 17] = newVertices [vcount + 3];
 			newVertices [vcount + 18] = newVertices [vcount + 5];
 			newVertices [vcount + 19] = newVertices [vcount + 7];
@@ -403,14 +403,14 @@ public class PolyScript2 : MonoBehaviour {
 			newNormals [vcount + 13] = -newNormals [vcount + 8];
 			newNormals [vcount + 14] = -newNormals [vcount + 8];
 			newNormals [vcount + 15] = -newNormals [vcount + 8];
-			newNormals [vcount + bg_y] = _q * Vector3.right;
-			newNormals [vcount + 17] = newNormals [vcount + bg_y];
-			newNormals [vcount + 18] = newNormals [vcount + bg_y];
-			newNormals [vcount + 19] = newNormals [vcount + bg_y];
-			newNormals [vcount + 20] = -newNormals [vcount + bg_y];
-			newNormals [vcount + 21] = -newNormals [vcount + bg_y];
-			newNormals [vcount + 22] = -newNormals [vcount + bg_y];
-			newNormals [vcount + 23] = -newNormals [vcount + bg_y];
+			newNormals [vcount + 16] = _q * Vector3.right;
+			newNormals [vcount + 17] = newNormals [vcount + 16];
+			newNormals [vcount + 18] = newNormals [vcount + 16];
+			newNormals [vcount + 19] = newNormals [vcount + 16];
+			newNormals [vcount + 20] = -newNormals [vcount + 16];
+			newNormals [vcount + 21] = -newNormals [vcount + 16];
+			newNormals [vcount + 22] = -newNormals [vcount + 16];
+			newNormals [vcount + 23] = -newNormals [vcount + 16];
 		}
 
 	}
@@ -657,17 +657,17 @@ public class PolyScript2 : MonoBehaviour {
 
 		float sat = UnityEngine.Random.Range (baseSatuaration - spectrumSaturation, baseSatuaration + spectrumSaturation);
 		float bri = UnityEngine.Random.Range (baseBrightness - spectrumBrightness, baseBrightness + spectrumBrightness);
-		var num2 = UnityEngine.Random.Range (_Game.optionsHueBase - _Game.optionsHueSpread, _Game.optionsHueBase + _Game.optionsHueSpread);
-		num2 = (num2 > 1) ? (num2 - 1) : ( num2 < 0 ) ? (1 + num2) : num2;
-		return new HSBColor (num2 , sat, bri ).ToColor();
+		var hue = UnityEngine.Random.Range (_Game.optionsHueBase - _Game.optionsHueSpread, _Game.optionsHueBase + _Game.optionsHueSpread);
+		hue = (hue > 1) ? (hue - 1) : ( hue < 0 ) ? (1 + hue) : hue;
+		return new HSBColor (hue , sat, bri ).ToColor();
 	}
 
 	private HSBColor GenHSBColor(float spectrumSaturation = 0, float spectrumBrightness = 0){
 		float sat = UnityEngine.Random.Range (baseSatuaration - spectrumSaturation, baseSatuaration + spectrumSaturation);
 		float bri = UnityEngine.Random.Range (baseBrightness - spectrumBrightness, baseBrightness + spectrumBrightness);
-		var num2 = UnityEngine.Random.Range (_Game.optionsHueBase - _Game.optionsHueSpread, _Game.optionsHueBase + _Game.optionsHueSpread);
-		num2 = (num2 > 1) ? (num2 - 1) : ( num2 < 0 ) ? (1 + num2) : num2;
-		return new HSBColor (num2 , sat, bri );
+		var hue = UnityEngine.Random.Range (_Game.optionsHueBase - _Game.optionsHueSpread, _Game.optionsHueBase + _Game.optionsHueSpread);
+		hue = (hue > 1) ? (hue - 1) : ( hue < 0 ) ? (1 + hue) : hue;
+		return new HSBColor (hue , sat, bri );
 	}
 
 	private Color GenColorSmooth(Color c){
