@@ -62,7 +62,7 @@ public class sq_bonus : MonoBehaviour
 		ttl += Time.deltaTime;
 
 		int u = Mathf.FloorToInt ((ttl % 4.0f) / 4.0f * 64);
-		Vector2 uvo = new Vector2 (((float)(u % 8)) * (1f / 8f), ((float)(u >> 3)) * (1f / 8f));
+		Vector2 uvo = new Vector2 ((u % 8) * (1f / 8f), (u >> 3) * (1f / 8f));
         
 		_thisTransform.renderer.material.SetTextureOffset ("_MainTex", uvo);
 		_thisTransform.rotation = UnityEngine.Quaternion.Euler (0, 20f * Mathf.Cos (ttl), 0);

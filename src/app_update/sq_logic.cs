@@ -507,7 +507,7 @@ public class sq_logic : MonoBehaviour
 
 	Color GenColorG (float spectrumSaturation = 0, float spectrumBrightness = 0)
 	{		
-		float h = (float)sqType / 9f;
+		float h = sqType / 9f;
 		float s = UnityEngine.Random.Range (baseSatuaration - spectrumSaturation, baseSatuaration + spectrumSaturation);
 		float v = UnityEngine.Random.Range (baseBrightness - spectrumBrightness, baseBrightness + spectrumBrightness);
 		

@@ -146,8 +146,8 @@ public class MenuLayer : MonoBehaviour {
 				}
 			}
 		}
-		orthoy = (float)Screen.height / osize;
-		orthox = (float)Screen.width / osize;
+		orthoy = Screen.height / osize;
+		orthox = Screen.width / osize;
 		camera.orthographicSize = orthoy;
 		viewLeft = Camera.main.aspect * orthoy;
 		viewRight = Camera.main.aspect * -orthoy;
@@ -226,8 +226,8 @@ public class MenuLayer : MonoBehaviour {
 			GUIQuads[15].menuPosition.x = GUIQuads[15].basePosition.x + Random.Range (-0.03125f, 0.03125f);
 			GUIQuads[15].menuPosition.y = GUIQuads[15].basePosition.y + Random.Range (-0.03125f, 0.03125f);
 			GUIQuads[15].isUpdating = true;
-			GUIQuads[16].menuPosition.x = GUIQuads[16].basePosition.x + Mathf.Cos(Time.time * 3f) * BOX_BORDER;
-			GUIQuads[16].menuPosition.y = GUIQuads[16].basePosition.y - Mathf.Sin(Time.time * 3f) * BOX_BORDER;
+			GUIQuads[16].menuPosition.x = GUIQuads[16].basePosition.x + Mathf.Cos(Time.time * 3f) * 0.125f;
+			GUIQuads[16].menuPosition.y = GUIQuads[16].basePosition.y - Mathf.Sin(Time.time * 3f) * 0.125f;
 			GUIQuads[16].isUpdating = true;
 		}
 		if (_Game.gameState == 1) {
@@ -283,7 +283,7 @@ public class MenuLayer : MonoBehaviour {
 			if (gameview_dt > 1f) gameview_dt = 1f;
 
 			int lvl = (_Game.level > 0) ? _Game.level : 1;
-			HUDScore = Mathf.Lerp(HUDScore, (float)_Game.Score, Time.deltaTime * 2f);
+			HUDScore = Mathf.Lerp(HUDScore, _Game.Score, Time.deltaTime * 2f);
 			AnchoredText[3].guiText.text = "" + Mathf.RoundToInt(HUDScore);
 			AnchoredText[4].guiText.text = "x" + _Game.gameLives;
 			AnchoredText[5].guiText.text = "x" + _Game.gameMultiplier;
@@ -1194,7 +1194,7 @@ public class MenuLayer : MonoBehaviour {
 		GUIBoxes[id].width = ELEMENT_W*1.5f;
 		GUIBoxes[id].height = ELEMENT_W2;
 		GUIBoxes[id].AnchoredGO = AnchoredText[13];
-		GUIBoxes[id].menuPosition = new Vector3(ELEMENT_L,viewTop-BORDER-ELEMENT_W*1.5f, 1);
+		GUIBoxes[id].menuPosition = new Vector3(2.75f,viewTop-BORDER-ELEMENT_W*1.5f, 1);
 		GUIBoxes[id].homePosition = GUIBoxes[id].menuPosition + new Vector3(0,viewBottom*2,0);
 		GUIBoxes[id].textureRect = ButtonPosCalculate(GUIBoxes[id++].iconID);
 		GUIBoxes[id].group = 3;
@@ -1277,7 +1277,7 @@ public class MenuLayer : MonoBehaviour {
 		GUIQuads[id].height = ELEMENT_W;
 		GUIQuads[id].homePosition = new Vector3(viewRight+ELEMENT_W2,viewTop-BORDER+ELEMENT_W2,1.1f) + new Vector3(-2,2,0);
 		GUIQuads[id].menuPosition = new Vector3(viewRight+ELEMENT_W2,viewTop-BORDER+ELEMENT_W2,1.1f);
-		GUIQuads[id++].textureRect = new Rect(BORDER, BORDER,ELEMENT_UVW*4,ELEMENT_UVH);
+		GUIQuads[id++].textureRect = new Rect(ELEMENT_UVW*12, ELEMENT_UVH*12,ELEMENT_UVW*4,ELEMENT_UVH);
 		GUIQuads[id].group = 1;
 		GUIQuads[id].part = 1;
 		GUIQuads[id].size = 1;
@@ -1323,7 +1323,7 @@ public class MenuLayer : MonoBehaviour {
 		GUIQuads[id].height = ELEMENT_W;
 		GUIQuads[id].homePosition = new Vector3(movex,viewBottom+ELEMENT_W,1) + new Vector3(2,-2,0);
 		GUIQuads[id].menuPosition = new Vector3(movex,viewBottom+ELEMENT_W,1);
-		GUIQuads[id++].textureRect = new Rect(ELEMENT_UVW * 0, BORDER, BORDER,ELEMENT_UVH);
+		GUIQuads[id++].textureRect = new Rect(ELEMENT_UVW * 0, ELEMENT_UVH*12, ELEMENT_UVW*12,ELEMENT_UVH);
 		GUIQuads[id].group = 1;
 		GUIQuads[id].part = 1;
 		GUIQuads[id].size = 1;
